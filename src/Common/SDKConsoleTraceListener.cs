@@ -46,9 +46,9 @@ namespace Fenvato.Smartpoint.Plugin.Common
         /// <param name="message">The message to write</param>
         public override void Write(string message)
         {
-            // Example: "03/07/2024 14:05:09.123 PM" followed by the message; no separator is
-            // inserted, and "tt" repeats AM/PM after a 24-hour clock.
-            message = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss.fff tt") + message;
+            // Example: "03/07/2024 14:05:09.123 PM" and a space before the message; "tt" repeats
+            // AM/PM after a 24-hour clock.
+            message = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss.fff tt") + " " + message;
             // Tracing can come from any thread, while a collection bound to the UI may only be
             // changed on its own thread.
             log.Add(message);
@@ -62,7 +62,7 @@ namespace Fenvato.Smartpoint.Plugin.Common
         {
             // Same stamp as Write, and no line break is added, so WriteLine differs from Write
             // only in the method called.
-            message = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss.fff tt") + message;
+            message = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss.fff tt") + " " + message;
             log.Add(message);
         }
 
