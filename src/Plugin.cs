@@ -43,8 +43,9 @@ namespace Fenvato.Smartpoint.Plugin
         /// <param name="e"></param>
         private void Instance_OnSmartpointReady(object sender, CoreHelperEventArgs e)
         {
-            // This handler runs on every ready event, including after each executed entry, so each
-            // one opens another console window.
+            // The host raises this after each executed entry too, so the console opens on the first
+            // ready event only.
+            CoreHelper.Instance.OnSmartpointReady -= Instance_OnSmartpointReady;
             CreateSdkWindow();
             
         }
