@@ -62,7 +62,7 @@ namespace Fenvato.Smartpoint.Plugin.Controls
         /// code completion and to strip those lines from the text before it is interpreted.
         /// </summary>
         private readonly Regex customProcessingRegex = new Regex(
-            @"((?<preUsings>\#using (?<usings>.*?);)|(?<preassemblies>\#load (?<assemblies>.*?))|(?<preassemblies>\#LoadAssembly (?<assemblies>.*?)))",
+            @"((?<preUsings>\#using (?<usings>.*?);)|(?<preassemblies>\#load (?<assemblies>.*?)\r?$)|(?<preassemblies>\#LoadAssembly (?<assemblies>.*?)\r?$))",
             RegexOptions.Multiline);
 
         private CodeTextEditor editor;
@@ -149,17 +149,17 @@ namespace Fenvato.Smartpoint.Plugin.Controls
 
         private void SetCustomDirectives()
         {
-            // The "usings" and "assemblies" captures of this match become the completion's using
+            // The "usings" and "assemblies" captures of every match become the completion's using
             // list and assembly list.
-            Match matches = this.customProcessingRegex.Match(this.editor.Text);
+            MatchCollection matches = this.customProcessingRegex.Matches(this.editor.Text);
 
             //// List of Using Statements.
             this.completion.CodeUsings =
-                (from Capture match in matches.Groups["usings"].Captures select match.Value).ToList();
+                (from Match directive in matches from Capture match in directive.Groups["usings"].Captures select match.Value).ToList();
 
             //// List of assemblies to load
             this.completion.CodeAssemblies =
-                (from Capture match in matches.Groups["assemblies"].Captures
+                (from Match directive in matches from Capture match in directive.Groups["assemblies"].Captures
                  select match.Value.Replace("LoadAssembly ", string.Empty)).ToList();
 
             // A FileNotFoundException from one assembly stops the loading of the ones after it in
@@ -809,13 +809,14 @@ namespace Fenvato.Smartpoint.Plugin.Controls
         }
 
         /// <summary>
-        /// Writes every snippet in SnippetList, downloaded ones included, as Description plus CDATA
-        /// source. Category is not written, so saved snippets reload without one.
+        /// Writes the user's own snippets, those with no Category, as Description plus CDATA source,
+        /// so downloaded snippets are not merged in again on reload.
         /// </summary>
         private void SaveXml()
         {
             IEnumerable<XElement> snippets =
                 from i in this.SnippetList
+                where i.Category == null
                 select
                     new XElement(
                         "Snippet",
