@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq;
@@ -101,6 +102,33 @@ namespace Fenvato.Smartpoint.Plugin.Controls
 
         private TreeViewDependencyItem TreeViewDependencyItems { get; set; }
 
+        /// <summary>
+        /// Initializes a new instance of the <see cref="SdkConsole" /> class.
+        /// </summary>
+        public SdkConsole()
+        {
+            this.InitializeComponent();
+            this.DataContext = this;
+            this.Endpoint = Settings.Default.Endpoint;
+
+            this.completion = new CSharpCompletion(new ScriptProvider());
+            this.LoadAssembliesForCodeCompletion(this.completion);
+            this.editor = new CodeTextEditor { Completion = this.completion };
+            this.editor.TextArea.TextEntered += this.TextAreaOnTextEntered;
+            this.editor.TextChanged += this.EditorOnTextChanged;
+            this.EditorPlaceHolder.Content = this.editor;
+
+            this.CommandBindings.Add(new CommandBinding(this.AddCommand, this.AddExecute));
+            this.CommandBindings.Add(new CommandBinding(this.ClearCommand, this.ClearExecute));
+            this.CommandBindings.Add(new CommandBinding(this.ExecuteCommand, this.Execute));
+            this.CommandBindings.Add(new CommandBinding(this.RefreshCommand, this.RefreshExecute));
+            this.CommandBindings.Add(new CommandBinding(this.RemoveCommand, this.RemoveExecute));
+            this.CommandBindings.Add(new CommandBinding(this.SaveCommand, this.SaveExecute));
+
+            this.log.CollectionChanged += this.LogCollectionChanged;
+            Trace.Listeners.Add(new SDKConsoleTraceListener(this.log));
+        }
+
         private string hoveredUIelement;
 
         public string HoveredUIelement
@@ -134,6 +162,17 @@ namespace Fenvato.Smartpoint.Plugin.Controls
                         var visual = keys.OfType<object>().ToList();
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// Keeps the selected snippet's source in step with the editor, so Save writes the edits.
+        /// </summary>
+        private void EditorOnTextChanged(object sender, EventArgs e)
+        {
+            if (this.SelectedSnippet != null)
+            {
+                this.SelectedSnippet.Source = this.editor.Text;
             }
         }
 
