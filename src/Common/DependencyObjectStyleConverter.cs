@@ -16,10 +16,9 @@ namespace Fenvato.Smartpoint.Plugin.Common
             SdkConsole sdkConsole = value as SdkConsole;
             if (value != null && sdkConsole != null)
             {
-                // Assumes a tree item is selected; with no selection treeItem is null and the next
-                // line throws.
+                // With no tree item selected there is no style to show.
                 var treeItem = sdkConsole.treeElements.SelectedItem as TreeViewDependencyItem;
-                var style = treeItem.DependencyObject.GetValue(FrameworkElement.StyleProperty) as Style;
+                var style = treeItem?.DependencyObject.GetValue(FrameworkElement.StyleProperty) as Style;
                 if (style != null)
                 {
                     return FindNameFromResource(style);
