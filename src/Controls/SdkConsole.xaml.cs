@@ -519,7 +519,7 @@ namespace Fenvato.Smartpoint.Plugin.Controls
 
                     SmartpointCompiler.Reset();
 
-                    object result = SmartpointCompiler.Interpret(this.CustomPrepropecss());
+                    object result = SmartpointCompiler.Interpret(this.CustomPreprocess());
 
                     if (result == null)
                     {
@@ -564,7 +564,7 @@ namespace Fenvato.Smartpoint.Plugin.Controls
         /// exclude the semicolon, so it is added back: "#using System.Linq;" captures "System.Linq"
         /// and becomes "System.Linq;".
         /// </summary>
-        private string CustomPrepropecss()
+        private string CustomPreprocess()
         {
             ExecutionContext.Assemblies = this.completion.CodeAssemblies;
 
