@@ -755,7 +755,6 @@ namespace Fenvato.Smartpoint.Plugin.Controls
         private void PsRunScript(string script)
         {
             CoreHelper.Instance.DoEvents();
-            string formattedResponse = string.Empty;
 
             // create Powershell runspace
             this.runspace = RunspaceFactory.CreateRunspace();
@@ -862,8 +861,7 @@ namespace Fenvato.Smartpoint.Plugin.Controls
                         new XAttribute("Description", i.Description),
                         new XCData(i.Source));
 
-            var xml2 = new XElement("Snippets", snippets);
-            xml2.Save(Settings.Default.MySnippetsFileLocation);
+            new XElement("Snippets", snippets).Save(Settings.Default.MySnippetsFileLocation);
 
             Snippet lastSelected = this.SelectedSnippet;
 
@@ -984,9 +982,7 @@ namespace Fenvato.Smartpoint.Plugin.Controls
                                     var error = pipeline.Error.ReadToEnd();
                                     // Only the first error record is shown. When there are none,
                                     // the failure reason's message is used.
-                                    string finalError = error.FirstOrDefault().ToString();
-
-                                    formattedResponse = finalError;
+                                    formattedResponse = error.FirstOrDefault().ToString();
                                 }
                                 else
                                 {
