@@ -676,7 +676,7 @@ namespace Fenvato.Smartpoint.Plugin.Controls
         {
             if (e.NewItems != null)
             {
-                foreach (string newItem in e.NewItems.Cast<string>())
+                foreach (string newItem in e.NewItems)
                 {
                     this.Dispatcher.BeginInvoke(
                         DispatcherPriority.Normal,
