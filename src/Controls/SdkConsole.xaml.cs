@@ -51,7 +51,6 @@ namespace Fenvato.Smartpoint.Plugin.Controls
     [SuppressMessage("ReSharper", "PossibleNullReferenceException")]
     [SuppressMessage("ReSharper", "UnusedMember.Local")]
     [SuppressMessage("ReSharper", "UnusedParameter.Local")]
-    [SuppressMessage("ReSharper", "PossibleNullReferenceException")]
     [SuppressMessage("Microsoft.Performance", "CS0252")]
     [SuppressMessage("Microsoft.Performance", "CS1998")]
     public partial class SdkConsole : UserControl, INotifyPropertyChanged
