@@ -99,7 +99,7 @@ namespace Fenvato.Smartpoint.Plugin.Controls
 
         private bool isInProgressToHighlightElement;
 
-        private TreeViewDependencyItem TreeViewDependencyItems { get; set; }
+        private TreeViewDependencyItem RootTreeViewDependencyItem { get; set; }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="SdkConsole" /> class.
@@ -1015,14 +1015,14 @@ namespace Fenvato.Smartpoint.Plugin.Controls
         private void ShowVisualTree(DependencyObject element)
         {
             this.DisplayVisualTree(element, null);
-            this.treeElements.ItemsSource = this.TreeViewDependencyItems.Children;
+            this.treeElements.ItemsSource = this.RootTreeViewDependencyItem.Children;
         }
 
         /// <summary>
-        /// Recurses depth-first over visual children. A null previousItem marks the root call,
-        /// which becomes TreeViewDependencyItems.
+        /// Recurses depth-first over visual children. A null parentItem marks the root call,
+        /// whose item becomes RootTreeViewDependencyItem.
         /// </summary>
-        private void DisplayVisualTree(DependencyObject element, TreeViewDependencyItem previousItem)
+        private void DisplayVisualTree(DependencyObject element, TreeViewDependencyItem parentItem)
         {
             var item = new TreeViewDependencyItem
             {
@@ -1030,15 +1030,15 @@ namespace Fenvato.Smartpoint.Plugin.Controls
                 Name = element.GetType().Name
             };
 
-            if (previousItem == null)
+            if (parentItem == null)
             {
-                this.TreeViewDependencyItems = item;
-                this.TreeViewDependencyItems.DependencyObject = element;
-                this.TreeViewDependencyItems.Name = element.GetType().Name;
+                this.RootTreeViewDependencyItem = item;
+                this.RootTreeViewDependencyItem.DependencyObject = element;
+                this.RootTreeViewDependencyItem.Name = element.GetType().Name;
             }
             else
             {
-                previousItem.Children.Add(item);
+                parentItem.Children.Add(item);
             }
 
             for (int index = 0; index < VisualTreeHelper.GetChildrenCount(element); index++)
