@@ -1033,8 +1033,6 @@ namespace Fenvato.Smartpoint.Plugin.Controls
             if (parentItem == null)
             {
                 this.RootTreeViewDependencyItem = item;
-                this.RootTreeViewDependencyItem.DependencyObject = element;
-                this.RootTreeViewDependencyItem.Name = element.GetType().Name;
             }
             else
             {
