@@ -658,11 +658,11 @@ namespace Fenvato.Smartpoint.Plugin.Controls
             // shown.
             this.SnippetList = new ObservableCollection<Snippet>(this.MergeWithMySnippets(snippets));
 
-            var firstOrDefault = this.SnippetList.FirstOrDefault();
+            var firstSnippet = this.SnippetList.FirstOrDefault();
 
-            if (firstOrDefault != null)
+            if (firstSnippet != null)
             {
-                this.SelectedSnippet = firstOrDefault;
+                this.SelectedSnippet = firstSnippet;
             }
 
             this.IsBusy = false;
